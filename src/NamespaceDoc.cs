@@ -1,0 +1,14 @@
+using System.Runtime.CompilerServices;
+
+namespace Alrinor.Sprout.Extensions
+{
+	/// <summary>
+	/// Namespace level documentation for the j1f(Alrinor.Sprout.Extensions) namespace.
+	/// </summary>
+	/// 
+	/// <referencetype>root</referencetype>
+	[CompilerGenerated]
+	internal class NamespaceDoc
+	{
+	}
+}
