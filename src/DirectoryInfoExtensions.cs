@@ -46,10 +46,10 @@ namespace Alrinor.Sprout.Extensions
 
             try
             {
-                // Reading the access control list is used as the test. Only
-                // UnauthorizedAccessException maps to false; other IO errors propagate to the
+                // Creating a temporary file, deleted again when it is closed, is used as the test.
+                // Only UnauthorizedAccessException maps to false; other IO errors propagate to the
                 // caller.
-                Directory.GetAccessControl(directoryInfo.FullName);
+                File.Create(Path.Combine(directoryInfo.FullName, Path.GetRandomFileName()), 1, FileOptions.DeleteOnClose).Dispose();
                 return true;
             }
             catch (UnauthorizedAccessException)
@@ -85,10 +85,10 @@ namespace Alrinor.Sprout.Extensions
                                             .ToList();
 
             // A single extension uses the system pattern filter. With zero valid extensions the
-            // set is empty, so the other branch matches no file, not every file.
+            // set is empty, so the other branch matches every file.
             return extensionsToUse.Count == 1 ?
                        directoryInfo.EnumerateFiles("*" + extensionsToUse[0]) :
-                       directoryInfo.EnumerateFiles().Where(f => extensionSet.Contains(f.Extension));
+                       directoryInfo.EnumerateFiles().Where(f => extensionSet.Count == 0 || extensionSet.Contains(f.Extension));
         }
 
         /// <summary>

@@ -277,7 +277,7 @@ namespace Alrinor.Sprout.Extensions
 
 			var result = new SecureString();
 
-			var chars = (char[])encoding.GetChars(plain);
+			var chars = (char[])Encoding.Unicode.GetChars(plain);
 
 			for (var i = 0;
 				i < chars.Length;
@@ -478,6 +478,8 @@ namespace Alrinor.Sprout.Extensions
 				{
 					productId = retrievedValue.ToString();
 				}
+
+				regKey.Close();
 			}
 
 			return (byte[])((Encoding)encoding).GetBytes(productId);

@@ -130,8 +130,8 @@ namespace Alrinor.Sprout.Extensions
             // method is reached some other way.
             if (((Task)task).Status == TaskStatus.Faulted)
             {
-                // The {0} placeholder gets no argument here, so it is written as it stands.
-                Logger.Error("Exceptions thrown by Task: {0}.");
+                // The AggregateException fills the {0} placeholder, cancellations included.
+                Logger.Error("Exceptions thrown by Task: {0}.", ((Task)task).Exception);
 
                 // On a faulted task Exception is always an AggregateException, so the cast holds;
                 // inner exceptions are logged one by one.

@@ -28,8 +28,13 @@ namespace Alrinor.Sprout.Extensions.Tests
         }
 
         [Fact]
-        public void IsWritableRejectsNull()
+        public void IsWritableTriesAWriteAndRejectsNull()
         {
+            root.Create();
+
+            Assert.True(root.IsWritable());
+            Assert.Empty(root.GetFiles());
+            Assert.False(new DirectoryInfo("/sys").IsWritable());
             Assert.Throws<ArgumentNullException>(() => ((DirectoryInfo)null).IsWritable());
         }
 
@@ -48,6 +53,7 @@ namespace Alrinor.Sprout.Extensions.Tests
             Assert.Equal(
                 new[] { "a.txt" },
                 root.EnumerateFilesByExtensions("txt", "in/valid").Select(f => f.Name));
+            Assert.Equal(3, root.EnumerateFilesByExtensions().Count());
         }
 
         [Fact]

@@ -25,6 +25,10 @@ namespace Alrinor.Sprout.Extensions.Tests
             var encrypted = Secure("weak text").WeakEncryptMachineDependent(Encoding.Unicode);
 
             Assert.Equal("weak text", encrypted.WeakDecryptMachineDependent(Encoding.Unicode).ConvertToString());
+            Assert.Equal(
+                "weak text",
+                Secure("weak text").WeakEncryptMachineDependent(Encoding.UTF8)
+                                   .WeakDecryptMachineDependent(Encoding.UTF8).ConvertToString());
             Assert.Null(string.Empty.WeakDecryptMachineDependent(Encoding.Unicode));
             Assert.Null("not base64!".WeakDecryptMachineDependent(Encoding.Unicode));
         }

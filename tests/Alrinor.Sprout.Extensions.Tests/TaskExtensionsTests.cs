@@ -10,7 +10,7 @@ namespace Alrinor.Sprout.Extensions.Tests
 {
     public class TaskExtensionsTests
     {
-        private const string Header = "Exceptions thrown by Task: {0}.";
+        private const string Header = "Exceptions thrown by Task: System.AggregateException";
 
         [Fact]
         public async Task ContinueWithErrorLoggingLogsFaultsAndSkipsCancellations()
@@ -30,7 +30,7 @@ namespace Alrinor.Sprout.Extensions.Tests
 
             var logs = target.Logs.ToList();
             Assert.Equal(5, logs.Count);
-            Assert.Equal(new[] { Header, Header, Header }, new[] { logs[0], logs[2], logs[4] });
+            Assert.All(new[] { logs[0], logs[2], logs[4] }, log => Assert.StartsWith(Header, log));
             Assert.Contains("plain fault", logs[1]);
             Assert.Contains("typed fault", logs[3]);
         }
