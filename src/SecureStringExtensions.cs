@@ -55,12 +55,12 @@ namespace Alrinor.Sprout.Extensions
 			this string encryptedString,
 			string key)
 		{
-			var sourceBytes = encryptedString ?? throw new ArgumentNullException(nameof(encryptedString));
+			var sourceText = encryptedString ?? throw new ArgumentNullException(nameof(encryptedString));
 
 			var plainBytes = string.IsNullOrEmpty(key)
 				                 ? throw new
 					                 ArgumentNullException(nameof(key))
-				                 : (byte[])Decrypt(Convert.FromBase64String(sourceBytes), key);
+				                 : Decrypt(Convert.FromBase64String(sourceText), key);
 
 			var result = new SecureString();
 
@@ -146,7 +146,7 @@ namespace Alrinor.Sprout.Extensions
 			this string plainString,
 			string key)
 		{
-			var plainBytes = string.IsNullOrEmpty(plainString)
+			var cipherBytes = string.IsNullOrEmpty(plainString)
 				                 ? throw new
 					                 ArgumentNullException(nameof(plainString))
 				                 : string.IsNullOrEmpty(key)
@@ -154,7 +154,7 @@ namespace Alrinor.Sprout.Extensions
 						                 ArgumentNullException(nameof(key))
 					                 : Encrypt(Encoding.Unicode.GetBytes(plainString), key);
 
-			return Convert.ToBase64String(plainBytes);
+			return Convert.ToBase64String(cipherBytes);
 		}
 
 		/// <summary>
@@ -277,7 +277,7 @@ namespace Alrinor.Sprout.Extensions
 
 			var result = new SecureString();
 
-			var chars = (char[])Encoding.Unicode.GetChars(plain);
+			var chars = Encoding.Unicode.GetChars(plain);
 
 			for (var i = 0;
 				i < chars.Length;
@@ -398,24 +398,22 @@ namespace Alrinor.Sprout.Extensions
 		/// The resulting bytes.
 		/// </returns>
 		private static byte[] Encrypt(
-			object plain,
-			object key)
+			byte[] plain,
+			string key)
 		{
-			Rijndael rijndael;
-
-			using (rijndael = Rijndael.Create())
+			using (var rijndael = Rijndael.Create())
 			{
-				var pdb = new Rfc2898DeriveBytes((string)key, Salt);
+				var pdb = new Rfc2898DeriveBytes(key, Salt);
 
 				rijndael.Key = pdb.GetBytes(32);
 				rijndael.IV = pdb.GetBytes(16);
 
 				var ms = new MemoryStream();
 				var cs = new CryptoStream(ms, rijndael.CreateEncryptor(), CryptoStreamMode.Write);
-				cs.Write((byte[])plain, 0, ((byte[])plain).Length);
+				cs.Write(plain, 0, plain.Length);
 				cs.Close();
 
-				return (byte[])ms.ToArray();
+				return ms.ToArray();
 			}
 		}
 
@@ -442,28 +440,26 @@ namespace Alrinor.Sprout.Extensions
 		/// The resulting bytes.
 		/// </returns>
 		private static byte[] Decrypt(
-			object cipher,
-			object key)
+			byte[] cipher,
+			string key)
 		{
-			Rijndael rijndael;
-
-			using (rijndael = Rijndael.Create())
+			using (var rijndael = Rijndael.Create())
 			{
-				var pdb = new Rfc2898DeriveBytes((string)key, Salt);
+				var pdb = new Rfc2898DeriveBytes(key, Salt);
 
 				rijndael.Key = pdb.GetBytes(32);
 				rijndael.IV = pdb.GetBytes(16);
 
 				var ms = new MemoryStream();
 				var cs = new CryptoStream(ms, rijndael.CreateDecryptor(), CryptoStreamMode.Write);
-				cs.Write((byte[])cipher, 0, ((byte[])cipher).Length);
+				cs.Write(cipher, 0, cipher.Length);
 				cs.Close();
 
-				return (byte[])ms.ToArray();
+				return ms.ToArray();
 			}
 		}
 
-		private static byte[] GetNaiveMachineId(object encoding)
+		private static byte[] GetNaiveMachineId(Encoding encoding)
 		{
 			RegistryKey regKey =
 				Registry.LocalMachine.OpenSubKey(
@@ -476,13 +472,13 @@ namespace Alrinor.Sprout.Extensions
 			{
 				if (regKey.GetValue("ProductId") is string retrievedValue)
 				{
-					productId = retrievedValue.ToString();
+					productId = retrievedValue;
 				}
 
 				regKey.Close();
 			}
 
-			return (byte[])((Encoding)encoding).GetBytes(productId);
+			return encoding.GetBytes(productId);
 		}
 
 		#endregion
