@@ -98,8 +98,9 @@ namespace Alrinor.Sprout.Extensions
         private static T LogTaskErrors<T>(Task<T> task)
         {
             // This logs first and then reads Result, so the logging happens before the original
-            // AggregateException is rethrown into the returned task.
-            LogTaskErrors((object)task);
+            // AggregateException is rethrown into the returned task. The cast picks the
+            // non-generic overload.
+            LogTaskErrors((Task)task);
 
             return task.Result;
         }
@@ -113,10 +114,9 @@ namespace Alrinor.Sprout.Extensions
             "CA1062:ValidateArgumentsOfPublicMethods",
             Justification = "Parameter counted.")]
         [DebuggerHidden]
-        private static void LogTaskErrors(object task)
+        private static void LogTaskErrors(Task task)
         {
-            // The parameter is object so both Task and Task<T> share one logging path; a non-Task
-            // argument would fail at the cast below.
+            // Both Task and Task<T> share this one logging path.
             if (task == null)
             {
                 throw new ArgumentNullException("task");
@@ -128,17 +128,17 @@ namespace Alrinor.Sprout.Extensions
 
             // The continuation only runs on faulted tasks, so the else branch runs only when this
             // method is reached some other way.
-            if (((Task)task).Status == TaskStatus.Faulted)
+            if (task.Status == TaskStatus.Faulted)
             {
                 // The AggregateException fills the {0} placeholder, cancellations included.
-                Logger.Error("Exceptions thrown by Task: {0}.", ((Task)task).Exception);
+                Logger.Error("Exceptions thrown by Task: {0}.", task.Exception);
 
-                // On a faulted task Exception is always an AggregateException, so the cast holds;
-                // inner exceptions are logged one by one.
-                if (((Task)task).Exception != null)
+                // On a faulted task Exception is always set; inner exceptions are logged one by
+                // one.
+                if (task.Exception != null)
                 {
                     // Log individual exceptions as well (it is an AggregateException), skipping cancellations.
-                    foreach (var inner in ((AggregateException)((Task)task).Exception).InnerExceptions
+                    foreach (var inner in task.Exception.InnerExceptions
                         .Where(exception => !(exception is OperationCanceledException)))
                     {
                         // Cancellation exceptions inside the aggregate are filtered out, so a
@@ -150,7 +150,7 @@ namespace Alrinor.Sprout.Extensions
             else
             {
                 // The status is passed as a format argument, so here the placeholder is filled in.
-                Logger.Error("Exception thrown by Task: Status = {0}.", ((Task)task).Status);
+                Logger.Error("Exception thrown by Task: Status = {0}.", task.Status);
             }
 
             // It also makes sense to notify the debugger again (especially since logging might discard the exception - it should not, but better safe than sorry).
