@@ -51,8 +51,7 @@ namespace Alrinor.Sprout.Extensions
             int skip = source.Count - count;
             if (skip >= 0)
             {
-                IList<T> result = source.Skip(skip).ToList();
-                return result;
+                return source.Skip(skip).ToList();
             }
 
             // When count exceeds Count, skip is negative and the source instance itself is
@@ -172,13 +171,13 @@ namespace Alrinor.Sprout.Extensions
 
             // Only a collection reports its size without being enumerated. For any other sequence,
             // including null, the capacity is left as it is.
-            if (items is ICollection<TValue> iCollection)
+            if (items is ICollection<TValue> collection)
             {
                 // This sets the capacity outright, so it can also shrink a list that already has
                 // more room. With Count 3, four items and extraCapacity 2 the capacity becomes 9.
                 // A total below Count, for example from a negative extraCapacity, makes List<T>
                 // throw ArgumentOutOfRangeException.
-                source.Capacity = source.Count + iCollection.Count + extraCapacity;
+                source.Capacity = source.Count + collection.Count + extraCapacity;
             }
         }
 
@@ -241,7 +240,7 @@ namespace Alrinor.Sprout.Extensions
             // The strict less-than places the new item after every existing item with an equal
             // key, so items with the same key keep their insertion order. With keys a, b, b, c a
             // new b lands at index 3. string.Compare orders a null key before any string.
-            list.Insert(newObject, (newString, compareSting) => string.Compare(property(newString), property(compareSting), comparison) < 0);
+            list.Insert(newObject, (newItem, existingItem) => string.Compare(property(newItem), property(existingItem), comparison) < 0);
         }
 
         /// <summary>
@@ -262,7 +261,7 @@ namespace Alrinor.Sprout.Extensions
 
             // The null check for list is left to the predicate overload, which this call reaches
             // as an extension method even when list is null.
-            list.Insert(newObject, (newString, compareSting) => comparer.Compare(property(newString), property(compareSting)) < 0);
+            list.Insert(newObject, (newItem, existingItem) => comparer.Compare(property(newItem), property(existingItem)) < 0);
         }
 
         /// <summary>
