@@ -9,16 +9,16 @@ namespace Alrinor.Sprout.Extensions
 	public static class GuidExtensions
 	{
 		/// <summary>
-		/// Apply a binary "<c>@js(Xor)</c>"-operation to two <see cref="Guid"/> values.
+		/// Apply a binary "<c>Xor</c>"-operation to two <see cref="Guid"/> values.
 		/// </summary>
 		/// <param name="left">
-		/// The left argument of the <c>@js(Xor)</c>-operation.
+		/// The left argument of the <c>Xor</c>-operation.
 		/// </param>
 		/// <param name="right">
-		/// The right argument of the <c>@js(Xor)</c>-operation.
+		/// The right argument of the <c>Xor</c>-operation.
 		/// </param>
 		/// <returns>
-		/// The result of the <c>@js(Xor)</c>-operation.
+		/// The result of the <c>Xor</c>-operation.
 		/// </returns>
 		public static Guid Xor(
 			this Guid left,

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 namespace Alrinor.Sprout.Extensions
 {
 	/// <summary>
-	/// Namespace level documentation for the j1f(Alrinor.Sprout.Extensions) namespace.
+	/// Namespace level documentation for the <see cref="N:Alrinor.Sprout.Extensions"/> namespace.
 	/// </summary>
 	/// 
 	/// <referencetype>root</referencetype>
